@@ -52,10 +52,14 @@ public class XMLNode : Hashtable
                     curList = (XMLNodeList)curObj;
                     isInList = true;
                 }
+                else if (curObj is XMLNode)
+                {
+                    curNode = (XMLNode)curObj;
+                }
                 else
                 {
-                    // When a non-list value is hit before the path ends, it is returned early and
-                    // the remaining path parts are ignored.
+                    // When a value (not a node or list) is hit before the path ends, it is returned
+                    // early and the remaining path parts are ignored.
                     if (i != paths.Length - 1)
                     {
                         string iErrorPath = string.Empty;

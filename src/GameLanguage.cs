@@ -1,0 +1,6 @@
+public enum GameLanguage
+{
+    Vietnamese = 1,
+    Thai = 2,
+    English = 3,
+}

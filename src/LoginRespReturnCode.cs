@@ -1,0 +1,6 @@
+public enum LoginRespReturnCode
+{
+    Wait,
+    Success,
+    Fail,
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts every test on a fresh engine and fresh game singletons, and gives the host's part.
+public abstract class GameTest : IDisposable
+{
+    protected GameServer server;
+
+    protected GameTest()
+    {
+        EngineHost.echoLogs = false;
+        EngineHost.Reset();
+        foreach (Type type in typeof(DataManager).Assembly.GetTypes())
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                if (f.FieldType == type && !f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
+        AssetsManager.isNeedReLoadAllAssets = false;
+        GlobalSetting.game_Language = GameLanguage.English;
+        EngineHost.SetMemorySize(4096);
+        Scenes.Register();
+    }
+
+    public void Dispose()
+    {
+        if (server != null) server.Stop();
+        NetWorkManager.GetInstance().DisGameServerConnect(0);
+        NetWorkManager.GetInstance().DisGlobalServerConnect(0);
+    }
+
+    // As the game does: LoadingSence loads the scene's bundles, then the scene.
+    protected void Load(string scene)
+    {
+        LoadingSenceName.GetInstance().SetLoadName(scene);
+        EngineHost.LoadScene("LoadingSence");
+        StepUntil(() => Application.loadedLevelName == scene);
+        EngineHost.Step();
+    }
+
+    // Starts the stand-in server on free ports, points the settings at it and, unless told not to,
+    // connects the game server.
+    protected void Serve(string script, bool connect = true)
+    {
+        server = new GameServer(script);
+        int[] ports = server.Listen(0, 0);
+        PlayerPrefs.SetString("globalServerIp", "127.0.0.1");
+        PlayerPrefs.SetInt("globalServerPort", ports[0]);
+        PlayerPrefs.SetString("serverIp", "127.0.0.1");
+        PlayerPrefs.SetInt("serverPort", ports[1]);
+        if (connect) Assert.True(NetWorkManager.GetInstance().ConnectGameServer("127.0.0.1", ports[1]));
+    }
+
+    // Steps frames until the condition holds, giving the network threads time.
+    protected static void StepUntil(Func<bool> condition, int frames = 3000)
+    {
+        for (int i = 0; i < frames && !condition(); i++)
+        {
+            EngineHost.Step();
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.True(condition(), "condition not reached");
+    }
+
+    protected List<GameServer.Request> Requests(GLOBAL_OPCODE opcode)
+    {
+        List<GameServer.Request> list = new List<GameServer.Request>();
+        lock (server.Received)
+            foreach (GameServer.Request r in server.Received)
+                if (r.opcode == (ushort)opcode) list.Add(r);
+        return list;
+    }
+
+    protected static GameObject Find(string path)
+    {
+        string[] parts = path.Split(new char[] { '/' }, 2);
+        Transform t = GameObject.Find(parts[0]).transform;
+        return (parts.Length > 1 ? t.Find(parts[1]) : t).gameObject;
+    }
+
+    protected static string Label(string path) { return Find(path).GetComponent<UILabel>().text; }
+
+    protected static DataManager Data { get { return GameObject.Find("_SceneManager").GetComponent<DataManager>(); } }
+
+    protected static bool Logged(string text)
+    {
+        lock (EngineHost.logs) return EngineHost.logs.Exists(l => l.Contains(text));
+    }
+
+    // The prompt box open now, or null.
+    protected static PromptBoxUI Prompt()
+    {
+        GameObject box = GameObject.Find("PromptBoxUI");
+        return box == null ? null : box.GetComponent<PromptBoxUI>();
+    }
+}
