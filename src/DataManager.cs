@@ -29,8 +29,8 @@ public class DataManager : MonoBehaviour
 
     #region 打开界面
     /// <summary>
-    /// Loads sceneUI/MainUI/uiName.unity3d and shows the screen under the parent (else the UI
-    /// root), at the given position. A live screen opened before is shown again instead of a
+    /// Loads the screen's atlases and sceneUI/MainUI/uiName.unity3d, and shows the screen under the
+    /// parent (else the UI root), at the given position. A live screen opened before is shown again instead of a
     /// second one.
     /// </summary>
     public void OpenFunctionUI(string uiName, object param = null, object reserved1 = null, float[] position = null, object reserved2 = null, Transform parent = null)
@@ -44,6 +44,14 @@ public class DataManager : MonoBehaviour
         Transform ui;
         if (!shownDic.TryGetValue(uiName, out ui) || ui == null)
         {
+            // The atlases the screen's sprites are set from.
+            foreach (UI_Atlas_Info atlas in StandardDataScript.GetInstance().GetUIAtlasList(uiName))
+            {
+                if (!AssetsManager.GetInstance().IsExistUIAtlas(atlas.atlas_name))
+                {
+                    yield return StartCoroutine(AssetsManager.LoadAssetBundle(atlas.atlas_name, "ui/" + atlas.atlas_name + ".unity3d", false));
+                }
+            }
             if (!AssetsManager.GetInstance().IsExistUIObjectAsset(uiName))
             {
                 yield return StartCoroutine(AssetsManager.LoadAssetBundle(uiName, "sceneUI/MainUI/" + uiName + ".unity3d", false));

@@ -178,6 +178,11 @@ public class StandardDataScript
         return GetTable<Pos_Level_Info>("pos_level.txt").Find(r => r.level == level);
     }
 
+    public List<UI_Atlas_Info> GetUIAtlasList(string uiName)
+    {
+        return GetTable<UI_Atlas_Info>("ui_atlas.txt").FindAll(r => r.ui_name == uiName);
+    }
+
     public List<Select_Rank_Info> GetSelectRankInfoList()
     {
         return GetTable<Select_Rank_Info>("select_rank.txt");

@@ -64,6 +64,14 @@ public abstract class GameTest : IDisposable
         Assert.True(condition(), "condition not reached");
     }
 
+    // Runs a coroutine to its end on the game's task runner.
+    protected static void Run(System.Collections.IEnumerator routine)
+    {
+        bool done = false;
+        new Task(new Task.TaskDelegate(routine), true).Finished += delegate(bool manual) { done = true; };
+        StepUntil(() => done);
+    }
+
     protected List<GameServer.Request> Requests(GLOBAL_OPCODE opcode)
     {
         List<GameServer.Request> list = new List<GameServer.Request>();

@@ -36,6 +36,7 @@ namespace UnityEngine
             if (src == null) return (Object)original.MemberwiseClone();
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = GameObject.CloneTree(src, map);
+            copy.m_Name = src.name + "(Clone)";
             EngineHost.roots.Add(copy);
             copy.m_InScene = true;
             EngineHost.Activate(copy);
