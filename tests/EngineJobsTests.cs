@@ -4,15 +4,6 @@ using Xunit;
 
 public class EngineJobsTests : GameTest
 {
-    class Recorder : UIRootControl
-    {
-        public List<string> calls = new List<string>();
-        public override void ButtonClick(string btnName) { calls.Add("click " + btnName); }
-        public override void ButtonClick(string btnName, GameObject go) { calls.Add("click " + btnName + " " + go.name); }
-        public override void ButtonClickCheck(string btnName) { calls.Add("check " + btnName); }
-        public override void ButtonPressEvent(string name, bool pressed, GameObject go = null) { calls.Add("press " + name + " " + pressed); }
-    }
-
     [Fact]
     public void XmlNodeFollowsNodesAndListsAndStopsAtAValue()
     {

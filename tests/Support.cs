@@ -6,6 +6,17 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// Records what reaches a screen: clicks, presses and prompt answers.
+public class Recorder : UIRootControl
+{
+    public List<string> calls = new List<string>();
+    public override void ButtonClick(string btnName) { calls.Add("click " + btnName); }
+    public override void ButtonClick(string btnName, GameObject go) { calls.Add("click " + btnName + " " + go.name); }
+    public override void ButtonClickCheck(string btnName) { calls.Add("check " + btnName); }
+    public override void ButtonPressEvent(string name, bool pressed, GameObject go = null) { calls.Add("press " + name + " " + pressed); }
+    public override void PromptBoxResponse(short msgTag, PROMPTBOXTAG resultTag) { calls.Add("prompt " + msgTag + " " + resultTag); }
+}
+
 // Starts every test on a fresh engine and fresh game singletons, and gives the host's part.
 public abstract class GameTest : IDisposable
 {
@@ -70,6 +81,35 @@ public abstract class GameTest : IDisposable
         bool done = false;
         new Task(new Task.TaskDelegate(routine), true).Finished += delegate(bool manual) { done = true; };
         StepUntil(() => done);
+    }
+
+    // A message body: each value in BitConverter's bytes by its type; a string is a u16 length and UTF-8.
+    protected static byte[] Bytes(params object[] values)
+    {
+        List<byte> bytes = new List<byte>();
+        foreach (object v in values)
+        {
+            if (v is byte) bytes.Add((byte)v);
+            else if (v is string)
+            {
+                byte[] text = System.Text.Encoding.UTF8.GetBytes((string)v);
+                bytes.AddRange(BitConverter.GetBytes((ushort)text.Length));
+                bytes.AddRange(text);
+            }
+            else bytes.AddRange((byte[])typeof(BitConverter).GetMethod("GetBytes", new Type[] { v.GetType() }).Invoke(null, new object[] { v }));
+        }
+        return bytes.ToArray();
+    }
+
+    protected static PromptGoodsInfoStruct Goods(int type, uint id, int num, ulong guid = 0)
+    {
+        PromptGoodsInfoStruct goods = new PromptGoodsInfoStruct();
+        goods.goods_type = type;
+        goods.goods_id = id;
+        goods.goods_num = num;
+        goods.goods_guid = guid;
+        goods.goods_index = id;
+        return goods;
     }
 
     protected List<GameServer.Request> Requests(GLOBAL_OPCODE opcode)
