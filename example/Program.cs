@@ -78,8 +78,8 @@ public static class Program
                 Collision hit = new Collision { gameObject = Find(t[2]), relativeVelocity = new Vector3(0, -F(t[3]), 0) };
                 Find(t[1]).SendMessage("OnCollisionEnter", hit);
                 break;
-            case "step": EngineHost.Step(t.Count > 1 ? int.Parse(t[1]) : 1); break;
-            case "wait": EngineHost.StepSeconds(F(t[1])); break;
+            case "step": Step(t.Count > 1 ? int.Parse(t[1]) : 1); break;
+            case "wait": Step((int)Math.Round(F(t[1]) / EngineHost.frameTime)); break;
             case "print": Print(Find(t[1]).transform, ""); break;
             case "xml": SetXml(t[1]); break;
             case "xmlget":
@@ -87,6 +87,16 @@ public static class Program
                                   + ", list " + (xmlTree.GetNodeList(t[1]) == null ? "none" : xmlTree.GetNodeList(t[1]).Count.ToString()));
                 break;
             default: throw new Exception("unknown command " + t[0]);
+        }
+    }
+
+    // Frames with a moment between them for the network threads.
+    static void Step(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.Step();
+            System.Threading.Thread.Sleep(1);
         }
     }
 
