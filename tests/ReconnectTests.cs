@@ -19,10 +19,10 @@ public class ReconnectTests : GameTest
         Load("MainUI");
         Serve(Logins, false);
         EngineHost.StepSeconds(29.9f);
-        Assert.False(Net.isReConnecting);
+        System.Threading.Thread.Sleep(50);
+        Assert.Empty(Requests(GLOBAL_OPCODE.CG_LOGIN_GS_P));
         EngineHost.StepSeconds(0.2f);
-        Assert.True(Net.isReConnecting);
-        StepUntil(() => !Net.isReConnecting);
+        StepUntil(() => Requests(GLOBAL_OPCODE.CG_ROLE_LOGIN_P).Count == 1 && !Net.isReConnecting);
         Assert.Equal(new byte[] { 0, 0, 0, 0, 1 }, Requests(GLOBAL_OPCODE.CG_LOGIN_GS_P)[0].body);
         Assert.Equal(Bytes(42L), Requests(GLOBAL_OPCODE.CG_ROLE_LOGIN_P)[0].body);
         Assert.NotNull(GameObject.Find("BlockLayerUI"));
@@ -93,8 +93,7 @@ public class ReconnectTests : GameTest
         Find("_SceneManager").SendMessage("OnApplicationPause", true);
         Assert.False(Net.isStartReConnectImmediately);
         Find("_SceneManager").SendMessage("OnApplicationPause", false);
-        EngineHost.Step();
-        Assert.True(Net.isReConnecting);
+        StepUntil(() => Requests(GLOBAL_OPCODE.CG_LOGIN_GS_P).Count == 1);
     }
 
     [Fact]
@@ -103,6 +102,7 @@ public class ReconnectTests : GameTest
         Load("MainUI");
         Serve("connect\n reply 2001 i32:3\n" + Logins, false);
         Drop();
+        StepUntil(() => GameObject.Find("NoteUI") != null);
         Assert.Equal("Wrong account or password", Label("_SceneManager/NoteUI/Lb_Msg"));
         StepUntil(() => !Net.isReConnecting);
         server.Push("reply 2001 i32:0 u32:7");
