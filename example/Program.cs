@@ -80,7 +80,7 @@ public static class Program
                 break;
             case "step": Step(t.Count > 1 ? int.Parse(t[1]) : 1); break;
             case "wait": Step((int)Math.Round(F(t[1]) / EngineHost.frameTime)); break;
-            case "print": Print(Find(t[1]).transform, ""); break;
+            case "print": Print(Find(t[1]).transform, "", t.Count > 2 ? int.Parse(t[2]) : 99); break;
             case "xml": SetXml(t[1]); break;
             case "xmlget":
                 Console.WriteLine("value " + Format(xmlTree.GetValue(t[1])) + ", node " + (xmlTree.GetNode(t[1]) != null)
@@ -254,14 +254,14 @@ public static class Program
 
     // Names, active flags and what the jobs change: label texts, sprites, clips, animator values,
     // ball and player state, scroll views, disabled colliders, positions and turns.
-    static void Print(Transform t, string indent)
+    static void Print(Transform t, string indent, int depth)
     {
         StringBuilder sb = new StringBuilder(indent + t.name);
         if (!t.gameObject.activeSelf) sb.Append(" (inactive)");
         if (t.localPosition != Vector3.zero) sb.Append(" at " + t.position);
         if (t.localEulerAngles != Vector3.zero) sb.Append(" turned " + t.eulerAngles);
         UILabel label = t.GetComponent<UILabel>();
-        if (label != null) sb.Append(" label \"" + label.text.Replace("\n", "\\n") + "\"");
+        if (label != null) sb.Append(" label \"" + (label.text ?? "").Replace("\n", "\\n") + "\"");
         UISprite sprite = t.GetComponent<UISprite>();
         if (sprite != null && (sprite.atlas != null || sprite.spriteName != null))
             sb.Append(" sprite " + (sprite.atlas == null ? "-" : sprite.atlas.name) + "/" + sprite.spriteName + (sprite.depth != 0 ? " depth " + sprite.depth : ""));
@@ -280,7 +280,7 @@ public static class Program
         Collider collider = t.GetComponent<Collider>();
         if (collider != null && !collider.enabled) sb.Append(" collider off");
         Console.WriteLine(sb.ToString());
-        foreach (Transform child in t) Print(child, indent + "  ");
+        if (depth > 0) foreach (Transform child in t) Print(child, indent + "  ", depth - 1);
     }
 
     // xml a>b>1>c=value: sets a value, making nodes, and a list where a number follows a name.

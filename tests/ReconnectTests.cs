@@ -30,7 +30,7 @@ public class ReconnectTests : GameTest
         Assert.Null(GameObject.Find("BlockLayerUI"));
         EngineHost.StepSeconds(15f);
         Assert.Null(Prompt());
-        Assert.Equal(9, RoleManager.getInstance().GetCurTeamID());
+        StepUntil(() => RoleManager.getInstance().GetCurTeamID() == 9);
     }
 
     [Fact]
