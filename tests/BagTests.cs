@@ -9,15 +9,6 @@ public class BagTests : GameTest
 
     public BagTests() { Load("MainUI"); }
 
-    // Role data: team level 20, VIP 2, 3 speed cards, no soul, 2 evolve stones and the roster.
-    static void Role(int players, uint model = 1001)
-    {
-        List<object> values = new List<object> { 42L, 9L, (ushort)20, (ushort)2, 3u, 0u, 2, 5, (ushort)players };
-        for (int i = 0; i < players; i++) { values.Add((ulong)(500 + i)); values.Add(model); }
-        values.AddRange(new object[] { (ushort)0, (ushort)0, 0, 0ul, (byte)1, (byte)0 });
-        RoleManager.getInstance().OnRoleInfo(Bytes(values.ToArray()));
-    }
-
     void Open(string script)
     {
         Serve(script);

@@ -101,6 +101,23 @@ public abstract class GameTest : IDisposable
         return bytes.ToArray();
     }
 
+    // Role data: role 42, team 9, team level 20, VIP 2, 3 speed cards, no soul, 2 evolve stones, the
+    // cup tickets, the roster (ids from 500), the bingo data and the positions (trained one first).
+    protected static void Role(int players = 1, uint model = 1001, int tickets = 5, ushort[] rewards = null, ushort[] lit = null, int lights = 0,
+                               ulong bingoEnd = 0, params object[] positions)
+    {
+        List<object> values = new List<object> { 42L, 9L, (ushort)20, (ushort)2, 3u, 0u, 2, tickets, (ushort)players };
+        for (int i = 0; i < players; i++) { values.Add((ulong)(500 + i)); values.Add(model + (uint)(i % 3)); }
+        foreach (ushort[] list in new[] { rewards ?? new ushort[0], lit ?? new ushort[0] })
+        {
+            values.Add((ushort)list.Length);
+            foreach (ushort v in list) values.Add(v);
+        }
+        values.AddRange(new object[] { lights, bingoEnd, positions.Length > 0 ? positions[0] : (byte)1, (byte)(positions.Length / 3) });
+        for (int i = 1; i + 2 < positions.Length; i += 3) values.AddRange(new[] { positions[i], positions[i + 1], positions[i + 2] });
+        RoleManager.getInstance().OnRoleInfo(Bytes(values.ToArray()));
+    }
+
     protected static PromptGoodsInfoStruct Goods(int type, uint id, int num, ulong guid = 0)
     {
         PromptGoodsInfoStruct goods = new PromptGoodsInfoStruct();
