@@ -259,7 +259,7 @@ public static class Program
         StringBuilder sb = new StringBuilder(indent + t.name);
         if (!t.gameObject.activeSelf) sb.Append(" (inactive)");
         if (t.localPosition != Vector3.zero) sb.Append(" at " + t.position);
-        if (t.localEulerAngles != Vector3.zero) sb.Append(" turned " + t.eulerAngles);
+        if (t.localEulerAngles != Vector3.zero) sb.Append(" turned " + t.localEulerAngles);
         UILabel label = t.GetComponent<UILabel>();
         if (label != null) sb.Append(" label \"" + (label.text ?? "").Replace("\n", "\\n") + "\"");
         UISprite sprite = t.GetComponent<UISprite>();

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The card draw screen on "CardSelectUI": the state its cards' animation callbacks change.
 /// </summary>
-public class SelectionCardUI : MonoBehaviour
+public class SelectionCardUI : UIRootControl
 {
     public bool isTenCard;              //十连抽
     public bool isCardMoveFinished;

@@ -97,7 +97,7 @@ namespace UnityEngine
         static float Deg(double r)
         {
             double d = Math.Round(r * 180.0 / Math.PI, 4) % 360.0;
-            return (float)(d < 0 ? d + 360.0 : d);
+            return (float)(d < 0 ? d + 360.0 : d + 0.0);
         }
 
         public static Quaternion LookRotation(Vector3 forward)
