@@ -147,7 +147,8 @@ public static class Program
         if (at >= 0)
         {
             type = FindType(t[1].Substring(0, at));
-            target = Find(t[1].Substring(at + 1)).GetComponent(type);
+            GameObject go = Find(t[1].Substring(at + 1));
+            target = type == typeof(GameObject) ? (object)go : go.GetComponent(type);
         }
         else
         {
@@ -272,7 +273,7 @@ public static class Program
         Ball ball = t.GetComponent<Ball>();
         if (ball != null) sb.Append(" " + ball.BallState + " holder " + (ball.GetHoldBallPlayer() == null ? "-" : ball.GetHoldBallPlayer().name) + " three-point " + ball.isOutThreePoint);
         PlayerBase player = t.GetComponent<PlayerBase>();
-        if (player != null) sb.Append(" " + Format(player));
+        if (player != null) sb.Append(" holding " + player.isHoldingBall + " out " + player.bOut + " run " + player.ActionRun + " move " + player.ActionMove + " once " + player.isOnceAnimPlaying);
         Rigidbody body = t.GetComponent<Rigidbody>();
         if (body != null) sb.Append(" kinematic " + body.isKinematic + " gravity " + body.useGravity);
         UIScrollView view = t.GetComponent<UIScrollView>();
