@@ -65,6 +65,7 @@ public static class Program
                 break;
             case "memory": EngineHost.SetMemorySize(int.Parse(t[1])); break;
             case "screen": EngineHost.SetScreen(int.Parse(t[1]), int.Parse(t[2])); break;
+            case "instance": Instance(t[1], t[2], t[3]); break;
             case "new": Console.WriteLine(Format(Activator.CreateInstance(FindType(t[1])))); break;
             case "call": Call(t); break;
             case "open":
@@ -107,6 +108,19 @@ public static class Program
         EngineHost.LoadScene("LoadingSence");
         for (int i = 0; i < 3000 && Application.loadedLevelName != name; i++) EngineHost.Step();
         Console.WriteLine("loaded " + Application.loadedLevelName + " at frame " + EngineHost.frame);
+    }
+
+    // A copy of a view from its bundle, as the screen that owns it would make one.
+    static void Instance(string bundle, string name, string parent)
+    {
+        string asset = Path.GetFileNameWithoutExtension(bundle);
+        bool loaded = false;
+        new Task(new Task.TaskDelegate(AssetsManager.LoadAssetBundle(asset, bundle)), true).Finished += delegate(bool manual) { loaded = true; };
+        while (!loaded) Step(1);
+        GameObject view = UnityEngine.Object.Instantiate(AssetsManager.GetInstance().GetUIObject(asset)) as GameObject;
+        view.name = name;
+        view.transform.parent = Find(parent).transform;
+        view.SetActive(true);
     }
 
     // Listens on two free ports (global, game) and points the settings at them.
