@@ -221,11 +221,20 @@ public static class Program
         if (s == "null") return null;
         if (type == typeof(string)) return s;
         if (type.IsEnum) return Enum.Parse(type, s);
+        if (type == typeof(Type)) return FindType(s);
+        if (type.IsArray)
+        {
+            string[] items = s.Split(';');
+            Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+            for (int i = 0; i < items.Length; i++) array.SetValue(Convert(items[i], type.GetElementType()), i);
+            return array;
+        }
         if (type == typeof(GameObject)) return Find(s);
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         string[] p = s.Split(',');
         if (type == typeof(Vector2)) return new Vector2(F(p[0]), F(p[1]));
         if (type == typeof(Vector3)) return new Vector3(F(p[0]), F(p[1]), F(p[2]));
+        if (type == typeof(Color)) return new Color(F(p[0]), F(p[1]), F(p[2]));
         if (type == typeof(object)) return Param(s);
         return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
@@ -273,7 +282,7 @@ public static class Program
     {
         StringBuilder sb = new StringBuilder(indent + t.name);
         if (!t.gameObject.activeSelf) sb.Append(" (inactive)");
-        if (t.localPosition != Vector3.zero) sb.Append(" at " + t.position);
+        if (t.localPosition != Vector3.zero) sb.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0.##}, {1:0.##}, {2:0.##})", t.position.x, t.position.y, t.position.z));
         if (t.localEulerAngles != Vector3.zero) sb.Append(" turned " + t.localEulerAngles);
         UILabel label = t.GetComponent<UILabel>();
         if (label != null) sb.Append(" label \"" + (label.text ?? "").Replace("\n", "\\n") + "\"");
