@@ -74,7 +74,10 @@ public static class Program
             case "click": Reached(UICamera.Click(Find(t[1]))); break;
             case "press": Reached(UICamera.Press(Find(t[1]), bool.Parse(t[2]))); break;
             case "drag": Reached(UICamera.Drag(Find(t[1]), new Vector2(F(t[2]), F(t[3])))); break;
-            case "send": Find(t[1]).SendMessage(t[2], t.Count > 3 ? t[3] : null); break;
+            case "send":
+                bool flag;
+                Find(t[1]).SendMessage(t[2], t.Count < 4 ? null : bool.TryParse(t[3], out flag) ? (object)flag : t[3]);
+                break;
             case "collide":
                 Collision hit = new Collision { gameObject = Find(t[2]), relativeVelocity = new Vector3(0, -F(t[3]), 0) };
                 Find(t[1]).SendMessage("OnCollisionEnter", hit);

@@ -22,11 +22,11 @@ public static class UnityHelp
 
     #region 提示框
     public static void ShowPromptBoxByGoods(UIRootControl owner, short msgTag, List<PromptGoodsInfoStruct> goods, Transform parent = null,
-                                            PROMPTBOXTYPE type = PROMPTBOXTYPE.ONLY_DETERMINE, string title = "", int reserved = 0)
+                                            PROMPTBOXTYPE type = PROMPTBOXTYPE.ONLY_DETERMINE, string msg = "", int reserved = 0)
     {
         OpenView("PromptBoxUI", ViewParent(owner, parent), delegate(GameObject box)
         {
-            box.GetComponent<PromptBoxUI>().Show(owner, msgTag, title, type, string.Empty, string.Empty, string.Empty, goods);
+            box.GetComponent<PromptBoxUI>().Show(owner, msgTag, msg, type, string.Empty, string.Empty, string.Empty, goods);
         });
     }
 
