@@ -135,6 +135,14 @@ public class AssetsTests : GameTest
         EngineHost.Step(3);
         Assert.StartsWith("Tip:", Label("LoadingUI(Clone)/Lb_GameRandomTip"));
         Assert.Contains(StandardDataScript.GetInstance().GetLoadingTipList(), t => Label("LoadingUI(Clone)/Lb_GameRandomTip") == "Tip:" + t.tips_txt);
+        // The bar: each frame 15 more columns of the foreground get their alpha back and the
+        // background's go clear.
+        LoadingSence loading = Find("LoadingSence").GetComponent<LoadingSence>();
+        System.Reflection.BindingFlags field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        StepUntil(() => (int)typeof(LoadingSence).GetField("m_nX", field).GetValue(loading) == 30, 20);
+        Texture2D fg = (Texture2D)typeof(LoadingSence).GetField("m_Fg", field).GetValue(loading);
+        Texture2D bg = (Texture2D)typeof(LoadingSence).GetField("m_Bg", field).GetValue(loading);
+        Assert.Equal("1 0 0 1", fg.GetPixel(14, 3).a + " " + fg.GetPixel(15, 3).a + " " + bg.GetPixel(14, 3).a + " " + bg.GetPixel(15, 3).a);
         StepUntil(() => Application.loadedLevelName == "PVPScene");
         Assert.True(Assets.IsExistAssetBundle("FX_Role_Crossover"));
         Assert.Equal(3, PVPManager.GetInstance().warTextLines.Count);
