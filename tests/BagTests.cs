@@ -106,7 +106,9 @@ public class BagTests : GameTest
         Assert.Equal(GameSceneUI.BagListUI, StarPlayerDataManager.GetInstance().lastGameSceneUI);
         Assert.True(Logged("StarPlayerUI.unity3d"));
         Use(3);
-        string[] notes = System.Array.ConvertAll(Find("UI Root/BagListUI").GetComponentsInChildren<NoteUI>(), n => n.transform.Find("Lb_Msg").GetComponent<UILabel>().text);
+        List<string> notes = new List<string>();
+        foreach (Transform child in Find("UI Root/BagListUI").transform)
+            if (child.name == "NoteUI") notes.Add(child.Find("Lb_Msg").GetComponent<UILabel>().text);
         Assert.Equal(new[] { "Needs team level 30", "Needs VIP level 5", "Needs 2 x Key" }, notes);
         Assert.Empty(Requests(GLOBAL_OPCODE.CG_USE_ITEM_P));
     }

@@ -98,9 +98,7 @@ public class UIScrollView : MonoBehaviour
 
 public class UIDragScrollView : MonoBehaviour
 {
-    public UIScrollView scrollView;
-
-    UIScrollView View { get { return scrollView != null ? scrollView : NGUITools.FindInParents<UIScrollView>(transform); } }
+    UIScrollView View { get { return NGUITools.FindInParents<UIScrollView>(transform); } }
 
     void OnPress(bool pressed) { if (enabled && View != null) View.Press(pressed); }
     void OnDrag(Vector2 delta) { if (enabled && View != null) View.Drag(); }
@@ -170,8 +168,6 @@ public abstract class UITweener : MonoBehaviour
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     float m_Factor;
-
-    public float tweenFactor { get { return m_Factor; } }
 
     void Update()
     {

@@ -69,7 +69,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { s_Values[key] = value; }
         public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
         public static void DeleteAll() { s_Values.Clear(); }
     }
 
@@ -78,7 +77,6 @@ namespace UnityEngine
     {
         public static float time { get { return (float)(EngineHost.frame * (double)EngineHost.frameTime); } }
         public static float deltaTime { get { return EngineHost.frameTime; } }
-        public static int frameCount { get { return EngineHost.frame; } }
     }
 
     public static class Debug
@@ -148,7 +146,6 @@ namespace UnityEngine
 
         public void CrossFade(string animation) { CrossFade(animation, 0.3f); }
         public void CrossFade(string animation, float fadeLength) { playing = this[animation].name; }
-        public bool IsPlaying(string name) { return playing == name; }
     }
 
     public class Rigidbody : Component

@@ -9,7 +9,6 @@ namespace UnityEngine
         public float x;
         public float y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
     }
 
@@ -157,8 +156,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Random = new System.Random();
-
-        public static int seed { set { s_Random = new System.Random(value); } }
 
         // The upper bound is exclusive for integers.
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }

@@ -122,11 +122,6 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(routine, this);
         }
 
-        public void StopAllCoroutines()
-        {
-            EngineHost.coroutines.RemoveAll(c => c.owner == this);
-        }
-
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -134,11 +129,7 @@ namespace UnityEngine
             EngineHost.invokes.Add(new EngineHost.InvokeEntry { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         }
 
-        public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.owner == this); }
-
         public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName); }
     }
 
     public sealed class GameObject : Object
@@ -193,20 +184,6 @@ namespace UnityEngine
             foreach (Component c in m_Components)
                 if (type.IsInstanceOfType(c)) return c;
             return null;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component
-        {
-            List<T> list = new List<T>();
-            CollectInChildren(list, includeInactive);
-            return list.ToArray();
-        }
-
-        void CollectInChildren<T>(List<T> list, bool includeInactive) where T : Component
-        {
-            if (!includeInactive && !activeInHierarchy) return;
-            foreach (Component c in m_Components) if (c is T) list.Add((T)c);
-            foreach (Transform child in m_Transform.m_Children) child.gameObject.CollectInChildren(list, includeInactive);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
