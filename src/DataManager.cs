@@ -79,9 +79,13 @@ public class DataManager : MonoBehaviour
         ui.gameObject.SetActive(true);
 
         List<GameSceneUI> pageList = UIPageManager.GetInstance().CurShowUIList;
-        if (Enum.IsDefined(typeof(GameSceneUI), uiName) && !pageList.Contains((GameSceneUI)Enum.Parse(typeof(GameSceneUI), uiName)))
+        if (Enum.IsDefined(typeof(GameSceneUI), uiName))
         {
-            pageList.Add((GameSceneUI)Enum.Parse(typeof(GameSceneUI), uiName));
+            GameSceneUI page = (GameSceneUI)Enum.Parse(typeof(GameSceneUI), uiName);
+            if (!pageList.Contains(page))
+            {
+                pageList.Add(page);
+            }
         }
     }
     #endregion
