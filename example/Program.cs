@@ -200,7 +200,7 @@ public static class Program
         else Console.WriteLine(Format(f != null ? f.GetValue(target) : p.GetValue(target)));
     }
 
-    // open's parameter: @path (a Transform), u:N (a uint), goods:type,id,num[,guid], a number or text.
+    // open's parameter: @path (a Transform), u:N (a uint), goods:type,id,num[,guid[,goods_index]], a number or text.
     static object Param(string s)
     {
         if (s.StartsWith("@")) return Find(s.Substring(1)).transform;
@@ -213,6 +213,7 @@ public static class Program
             goods.goods_id = uint.Parse(p[1]);
             goods.goods_num = int.Parse(p[2]);
             if (p.Length > 3) goods.goods_guid = ulong.Parse(p[3]);
+            if (p.Length > 4) goods.goods_index = uint.Parse(p[4]);
             return goods;
         }
         int n;
@@ -238,7 +239,7 @@ public static class Program
         if (type == typeof(Vector2)) return new Vector2(F(p[0]), F(p[1]));
         if (type == typeof(Vector3)) return new Vector3(F(p[0]), F(p[1]), F(p[2]));
         if (type == typeof(Color)) return new Color(F(p[0]), F(p[1]), F(p[2]));
-        if (type == typeof(object)) return Param(s);
+        if (type == typeof(object) || type == typeof(PromptGoodsInfoStruct)) return Param(s);
         return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
 

@@ -77,7 +77,7 @@ public class PosTrainingMgr
         growLevel = pos.level;
         uint exp = pos.exp + growExp;
         Pos_Level_Info levelInfo = StandardDataScript.GetInstance().GetPosLevelInfo(growLevel);
-        while (levelInfo != null && exp >= levelInfo.need_exp)
+        while (levelInfo.level != 0 && exp >= levelInfo.need_exp)
         {
             exp -= levelInfo.need_exp;
             growLevel++;

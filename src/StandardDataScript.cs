@@ -70,6 +70,24 @@ public class StandardDataScript
         return rows;
     }
 
+    // A lookup that finds no row gives an empty row: every number zero, every text empty.
+    private T FindRow<T>(string fileName, Predicate<T> match) where T : class, new()
+    {
+        T row = GetTable<T>(fileName).Find(match);
+        if (row == null)
+        {
+            row = new T();
+            foreach (FieldInfo field in typeof(T).GetFields())
+            {
+                if (field.FieldType == typeof(string))
+                {
+                    field.SetValue(row, string.Empty);
+                }
+            }
+        }
+        return row;
+    }
+
     public string GetTipsString(short id)
     {
         TextRow row = GetTable<TextRow>("tips.txt").Find(r => r.id == id);
@@ -89,12 +107,12 @@ public class StandardDataScript
 
     public Item_Base_Info GetItemBaseInfoByItemID(uint itemId)
     {
-        return GetTable<Item_Base_Info>("item.txt").Find(r => r.item_id == itemId);
+        return FindRow<Item_Base_Info>("item.txt", r => r.item_id == itemId);
     }
 
     public Equip_Info GetEquipInfoByID(uint equipId)
     {
-        return GetTable<Equip_Info>("equip.txt").Find(r => r.equiq_id == equipId);
+        return FindRow<Equip_Info>("equip.txt", r => r.equiq_id == equipId);
     }
 
     public string GetPlayerAttrDesc(uint attrId)
@@ -105,22 +123,22 @@ public class StandardDataScript
 
     public PlayerInfoBase GetPlayerBaseInfoByID(uint playerId)
     {
-        return GetTable<PlayerInfoBase>("player.txt").Find(r => r.player_id == playerId);
+        return FindRow<PlayerInfoBase>("player.txt", r => r.player_id == playerId);
     }
 
     public NPCPlayerInfo GetNpcInfoByID(short npcId)
     {
-        return GetTable<NPCPlayerInfo>("npc.txt").Find(r => r.npc_id == npcId);
+        return FindRow<NPCPlayerInfo>("npc.txt", r => r.npc_id == npcId);
     }
 
     public ShopCity_Item_Info GetClientShopCityItemInfoByGoodsIndex(uint goodsIndex)
     {
-        return GetTable<ShopCity_Item_Info>("shopcity.txt").Find(r => r.goods_index == goodsIndex);
+        return FindRow<ShopCity_Item_Info>("shopcity.txt", r => r.goods_index == goodsIndex);
     }
 
     public Gift_reward_info GetGiftRewardById(uint giftId)
     {
-        return GetTable<Gift_reward_info>("gift.txt").Find(r => r.gift_id == giftId);
+        return FindRow<Gift_reward_info>("gift.txt", r => r.gift_id == giftId);
     }
 
     /// <summary>
@@ -175,7 +193,7 @@ public class StandardDataScript
 
     public Pos_Level_Info GetPosLevelInfo(ushort level)
     {
-        return GetTable<Pos_Level_Info>("pos_level.txt").Find(r => r.level == level);
+        return FindRow<Pos_Level_Info>("pos_level.txt", r => r.level == level);
     }
 
     public List<UI_Atlas_Info> GetUIAtlasList(string uiName)
@@ -190,11 +208,11 @@ public class StandardDataScript
 
     public Select_Rank_Info GetSelectRankInfoBySelectId(uint selectId)
     {
-        return GetSelectRankInfoList().Find(r => r.select_id == selectId);
+        return FindRow<Select_Rank_Info>("select_rank.txt", r => r.select_id == selectId);
     }
 
     public SelectPlayer_Info GetSelectPlayerInfoBySelectId(uint selectId)
     {
-        return GetTable<SelectPlayer_Info>("select_player.txt").Find(r => r.select_id == selectId);
+        return FindRow<SelectPlayer_Info>("select_player.txt", r => r.select_id == selectId);
     }
 }

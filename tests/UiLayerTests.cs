@@ -23,6 +23,9 @@ public class UiLayerTests : GameTest
     {
         ItemGoodsUI cell = Cell();
         UISprite icon = Find("UI Root/Cell/Sp_Item").GetComponent<UISprite>();
+        cell.SetGoodsInfo(Goods(1, 88888, 1));
+        Assert.True(Logged("物品ID = 88888,icon_id = 0"));
+        Assert.Equal("", Label("UI Root/Cell/Lb_Name") + icon.spriteName);
         cell.SetGoodsInfo(Goods(8, 1001, 1));
         Assert.Equal(77, icon.width);
         StepUntil(() => icon.width == 74);
