@@ -88,6 +88,8 @@ public class AwardCenterManager
         if (error == 0)
         {
             receiveAwardID = BitConverter.ToUInt64(buffer, index);
+            //领取的礼包移出列表，全部领取时清空
+            awardInfoList.RemoveAll(a => receiveAwardID == 0 || a.awardID == receiveAwardID);
             receiveState = ReceiveState.eRS_Success;
         }
         else

@@ -63,6 +63,12 @@ public class AwardTests : GameTest
         Assert.True(Logged("TalkingData reward 100 from AwardCenter"));
         EngineHost.Step();
         Assert.Equal(3, Find(List).transform.childCount);
+        Assert.Equal("N_4", Digits());
+        Click("UI Root/PromptBoxUI/Btn_Determine");
+        Click("UI Root/AwardCenterUI/Sp_CloseBtn");
+        Data.OpenFunctionUI("AwardCenterUI", Find("UI Root").transform);
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal("N_4|Season reward|3", Digits() + "|" + Label(List + "/Item_0/Lb_Title") + "|" + Find(List).transform.childCount);
     }
 
     [Fact]
