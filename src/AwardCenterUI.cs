@@ -130,6 +130,8 @@ public class AwardCenterUI : UIRootControl
                     }
                 }
             }
+            // 领取后列表会变短, 记录的处理数随之对齐
+            m_lastAwardIndex = acManager.awardInfoList.Count;
 
             // The state goes back to eRS_None before the prompt opens, so the claim buttons accept
             // a new request.

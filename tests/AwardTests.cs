@@ -65,10 +65,14 @@ public class AwardTests : GameTest
         Assert.Equal(3, Find(List).transform.childCount);
         Assert.Equal("N_4", Digits());
         Click("UI Root/PromptBoxUI/Btn_Determine");
+        server.Push("reply 2402 u64:17 u32:24010 u32:1750000000 str:1,30001,1000");
+        StepUntil(() => Find(List).transform.childCount == 4);
+        Transform added = Find(List).transform.GetChild(3);
+        Assert.Equal("N_5|Daily login reward|2025-6-15 15:00", Digits() + "|" + added.Find("Lb_Title").GetComponent<UILabel>().text + "|" + added.Find("Lb_AwardTime").GetComponent<UILabel>().text);
         Click("UI Root/AwardCenterUI/Sp_CloseBtn");
         Data.OpenFunctionUI("AwardCenterUI", Find("UI Root").transform);
         EngineHost.StepSeconds(0.5f);
-        Assert.Equal("N_4|Season reward|3", Digits() + "|" + Label(List + "/Item_0/Lb_Title") + "|" + Find(List).transform.childCount);
+        Assert.Equal("N_5|Season reward|4", Digits() + "|" + Label(List + "/Item_0/Lb_Title") + "|" + Find(List).transform.childCount);
     }
 
     [Fact]
