@@ -272,7 +272,7 @@ public class AssetsManager
         {
             // IsExistAssetBundle also checks the typed caches, so an atlas kept by the cleanup
             // above is not downloaded again.
-            if (!AssetsManager.GetInstance().IsExistAssetBundle(assetBundleName))
+            if (!AssetsManager.GetInstance().IsExistAssetBundle(assetBundleName) && !AssetsManager.GetInstance().IsAssetBundleLoading(assetBundleName))
             {
 				string strPath = define.GetLocalDocumentDirAssetsPath() + assetBundleDic[assetBundleName] + "/" + assetBundleName + ".unity3d";
 
@@ -370,15 +370,15 @@ public class AssetsManager
 	}
 
 	/// <summary>
-	/// True when the name is a raw bundle or already cached as an atlas, texture, object or UI
-	/// object. Audio clips are not checked, so the Get methods can reach GetAssetBundle and get
-	/// null for a name that is only a cached clip.
+	/// True when the name is a raw bundle or already cached as an atlas, texture, audio clip,
+	/// object or UI object, so the loaders skip it. The Get methods load only from a raw bundle.
 	/// </summary>
 	public bool IsExistAssetBundle(string _assetBundleName)
     {
 		return _AssetBundleDic.ContainsKey(_assetBundleName) ||
 			   _atlasDic.ContainsKey(_assetBundleName) ||
 			   _textureDic.ContainsKey(_assetBundleName) ||
+			   _audioClipDic.ContainsKey(_assetBundleName) ||
 			   _objectDic.ContainsKey(_assetBundleName) ||
 			   _uiObjectDic.ContainsKey(_assetBundleName);
     }
@@ -446,7 +446,7 @@ public class AssetsManager
                 _uiSprite.height = _uiSprite.atlas.GetSprite(_spriteName).height;
             }
         }
-        else if (AssetsManager.GetInstance().IsExistAssetBundle(_atlasName))
+        else if (_AssetBundleDic.ContainsKey(_atlasName))
         {
 			if (_atlasName == "NAtlas") Debug.Log("Using NAtals Bundle");
             UIAtlas tempUIAtlas = AssetsManager.GetInstance().GetAssetBundle(_atlasName).Load(_atlasName, typeof(UIAtlas)) as UIAtlas;
@@ -481,7 +481,7 @@ public class AssetsManager
         {
             return _atlasDic[_atlasName];
         }
-        else if (AssetsManager.GetInstance().IsExistAssetBundle(_assetBundleName))
+        else if (_AssetBundleDic.ContainsKey(_assetBundleName))
         {
 			if (_atlasName == "NAtlas") Debug.Log("Using NAtals Bundle");
             UIAtlas tempUIAtlas = GetAssetBundle(_assetBundleName).Load(_atlasName, typeof(UIAtlas)) as UIAtlas;
@@ -510,7 +510,7 @@ public class AssetsManager
         {
             return _atlasDic[_textureName].texture;
         }
-        else if (AssetsManager.GetInstance().IsExistAssetBundle(_assetBundleName))
+        else if (_AssetBundleDic.ContainsKey(_assetBundleName))
         {
             Texture tempTexture = AssetsManager.GetInstance().GetAssetBundle(_assetBundleName).Load(_textureName, typeof(Texture)) as Texture;
 
@@ -532,7 +532,7 @@ public class AssetsManager
             _assetBundleName = _texture2DName;
         }
        //Texture2D本地没有存储使用返回方法为直接加载
-        if (AssetsManager.GetInstance().IsExistAssetBundle(_assetBundleName))
+        if (_AssetBundleDic.ContainsKey(_assetBundleName))
         {
             Texture2D tempTexture = AssetsManager.GetInstance().GetAssetBundle(_assetBundleName).Load(_texture2DName, typeof(Texture2D)) as Texture2D;
             return tempTexture;
@@ -554,7 +554,7 @@ public class AssetsManager
         {
             return _audioClipDic[_audioClipName];
         }
-        else if (AssetsManager.GetInstance().IsExistAssetBundle(_assetBundleName))
+        else if (_AssetBundleDic.ContainsKey(_assetBundleName))
         {
             AudioClip tempAudioClip = AssetsManager.GetInstance().GetAssetBundle(_assetBundleName).Load(_audioClipName, typeof(AudioClip)) as AudioClip;
             _audioClipDic.Add(_audioClipName, tempAudioClip);
@@ -584,7 +584,7 @@ public class AssetsManager
 		{
 			return _objectDic[_objectName];
 		}
-		else if (AssetsManager.GetInstance().IsExistAssetBundle(_assetBundleName))
+		else if (_AssetBundleDic.ContainsKey(_assetBundleName))
 		{
 			UnityEngine.Object tempObject = AssetsManager.GetInstance().GetAssetBundle(_assetBundleName).Load(_objectName, typeof(UnityEngine.Object));
 
@@ -615,7 +615,7 @@ public class AssetsManager
         {
             return _uiObjectDic[_uiObjectName];
         }
-        else if (AssetsManager.GetInstance().IsExistAssetBundle(_assetBundleName))
+        else if (_AssetBundleDic.ContainsKey(_assetBundleName))
         {
             GameObject tempUIObject = AssetsManager.GetInstance().GetAssetBundle(_assetBundleName).Load(_uiObjectName, typeof(GameObject)) as GameObject;
             _uiObjectDic.Add(_uiObjectName, tempUIObject);

@@ -44,13 +44,14 @@ public class AtlasManager
     public UIAtlas GetAtlas( string strName )
     {
         int key = strName.GetHashCode();
-        if (m_htAtlas[key] == null)
+        // A destroyed atlas reads as null here, so one freed by AssetsManager is loaded again.
+        if ((m_htAtlas[key] as UIAtlas) == null)
         {
-            // Only the AssetsManager path gives a result; nothing in this class ever adds to the
-            // table.
+            // An atlas AssetsManager gives is kept in the table.
             if (AssetsManager.GetInstance().IsExistUIAtlas(strName) || AssetsManager.GetInstance().IsExistAssetBundle(strName))
             {
-                return AssetsManager.GetInstance().GetUIAtlas(strName);
+                m_htAtlas[key] = AssetsManager.GetInstance().GetUIAtlas(strName);
+                return m_htAtlas[key] as UIAtlas;
             }
             Debug.LogError("AtlasManager类GetAtlas方法:图集为空，获取失败，图集名称：" + strName);
             return null;

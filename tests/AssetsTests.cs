@@ -105,6 +105,8 @@ public class AssetsTests : GameTest
         Assert.Equal("ItemIcon01Atlas/30001/80", sprite.atlas.name + "/" + sprite.spriteName + "/" + sprite.width);
         Assert.Null(Assets.GetAssetBundle("ItemIcon01Atlas"));
         Assert.Same(sprite.atlas, AtlasManager.GetInstance().GetAtlas("ItemIcon01Atlas"));
+        Assert.True(AtlasManager.GetInstance().IsExistAtlas("ItemIcon01Atlas"));
+        Assert.Null(Assets.GetUIAtlas("SecondAtlas", "ItemIcon01Atlas"));
         Assert.Null(AtlasManager.GetInstance().GetAtlas("NoSuchAtlas"));
         Assert.True(Logged("NoSuchAtlas"));
         Run(AssetsManager.LoadAssetBundle("loading_foreground", "ui/loading_foreground.unity3d"));
