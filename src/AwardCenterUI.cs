@@ -68,6 +68,7 @@ public class AwardCenterUI : UIRootControl
             {
                 GenerateAwardItemInfo(acManager.awardInfoList[i]);
             }
+            transform.Find("Sp_ReceiveAllBtn").gameObject.SetActive(true);
              
             SetAwardNum(acManager.awardInfoList.Count);
             StartCoroutine(LoadAwardListUI());
@@ -217,6 +218,7 @@ public class AwardCenterUI : UIRootControl
                 GenerateAwardItemInfo(item);
             }
             m_lastAwardIndex = acManager.awardInfoList.Count;
+            transform.Find("Sp_ReceiveAllBtn").gameObject.SetActive(true);
         }
         else
         {
@@ -268,13 +270,14 @@ public class AwardCenterUI : UIRootControl
     /// </summary>
     void ShowAwardList()
     {
-        // awardListContainer keeps every package generated so far. Only the ones not yet bound to
-        // a row are added to the list.
+        // awardListContainer keeps every package generated so far. Only the ones not yet added are
+        // added to the list, and marked at once, so a second load before the rows are built skips them.
         foreach (AwardListInfo info in awardListContainer)
         {
             if (!info.isLoaded)
             {
                 commonList.AddData(info);
+                info.isLoaded = true;
             }
         }
         isShowAwardList = true;
@@ -326,6 +329,7 @@ public class AwardCenterUI : UIRootControl
             if (listItemPre == null)
             {
                 Debug.Log("AwardListUI 加载失败");
+                yield break;
             }
             Transform listItem = Instantiate(listItemPre.transform) as Transform;
             listItem.name = "Item";

@@ -40,14 +40,14 @@ public class AwardTests : GameTest
     public void AwardCenterListsPackagesAfterScalingInAndClaimsOne()
     {
         Open(Packages);
+        server.Push("reply 2402 u64:15 u32:24010 u32:0 str:1,30002,1");
+        StepUntil(() => Awards.awardInfoList.Count == 5);
+        EngineHost.Step();
         Assert.Null(Find(List).transform.Find("Item_0"));
         EngineHost.StepSeconds(0.3f);
-        Assert.Equal(3, Find(List).transform.childCount);
-        Assert.Equal("N_4", Digits());
-        Assert.Equal("Daily login reward", Label(List + "/Item_0/Lb_Title"));
-        server.Push("reply 2402 u64:15 u32:24010 u32:0 str:1,30002,1");
-        StepUntil(() => Find(List).transform.childCount == 4);
+        Assert.Equal(4, Find(List).transform.childCount);
         Assert.Equal("N_5", Digits());
+        Assert.Equal("Daily login reward", Label(List + "/Item_0/Lb_Title"));
         Click(List + "/Item_0/Btn_Receive");
         Click(List + "/Item_1/Btn_Receive");
         StepUntil(() => Requests(GLOBAL_OPCODE.CG_AWARD_RECEIVE_P).Count > 0);
@@ -92,13 +92,16 @@ public class AwardTests : GameTest
     }
 
     [Fact]
-    public void FailedClaimsOfferTheirShortcutsAndNoPackageHidesClaimAll()
+    public void FailedClaimsOfferTheirShortcutsAndClaimAllWaitsForAPackage()
     {
         Serve("on 1401\n reply 2401 u32:74\non 1401\n reply 2401 u32:90\n");
         Data.OpenFunctionUI("AwardCenterUI", Find("UI Root").transform);
         EngineHost.StepSeconds(0.3f);
         Assert.False(Find("UI Root/AwardCenterUI/Sp_ReceiveAllBtn").activeSelf);
         Assert.Equal("N_0", Digits());
+        server.Push("reply 2402 u64:11 u32:24010 u32:0 str:1,30001,100");
+        StepUntil(() => Digits() == "N_1");
+        Assert.True(Find("UI Root/AwardCenterUI/Sp_ReceiveAllBtn").activeSelf);
         AwardCenterUI center = Find("UI Root/AwardCenterUI").GetComponent<AwardCenterUI>();
         Awards.SendRequestReceive((ushort)AwardCenterManager.RequestType.eRT_ReceiveAll);
         StepUntil(() => GameObject.Find("PromptBoxUI") != null);
