@@ -59,9 +59,8 @@ public class BagListUI : UIRootControl
     public void Hide()
     {
         UIPageManager.GetInstance().OnUIPageHide -= Hide;
-        // Only the use-item reply is unsubscribed here; the select-item reply assigned in Show
-        // stays set on the network manager.
         NetWorkManager.GetInstance().OnUseBagItem -= new NetWorkManager.GC_USE_ITEM_P(OnUseBagItem);
+        NetWorkManager.GetInstance().OnUseItemSelectInfo -= new NetWorkManager.GC_USE_ITEM_SELECT_P(OnUseSelectItem);
 
         gameObject.SetActive(false);
         UnityEngine.Object.Destroy(gameObject);
@@ -74,9 +73,7 @@ public class BagListUI : UIRootControl
             yield return StartCoroutine(AssetsManager.LoadAssetBundle("CommonListItemUI", "sceneUI/MainUI/CommonListItemUI.unity3d", false));
         }
         GameObject listItemPre = AssetsManager.GetInstance().GetUIObject("CommonListItemUI");
-        if (listItemPre == null) { Debug.Log("CommonListItemUI 加载失败"); }
-        // If the prefab failed to load, the log above is all that happens and this line still
-        // dereferences it.
+        if (listItemPre == null) { Debug.Log("CommonListItemUI 加载失败"); yield break; }
         Transform listItem = UnityEngine.Object.Instantiate(listItemPre.transform) as Transform;
         listItem.name = "Item";
         listItem.parent = scrollView.transform;

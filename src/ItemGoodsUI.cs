@@ -215,7 +215,7 @@ public class ItemGoodsUI : UIRootControl
         // Set after the early returns, so detail-on-click turns on only when the icon was found.
         isPressShowDetail = isPressedDetailInfo;
 
-        _detailUIParent = NGUITools.GetRoot(gameObject).transform;
+        _detailUIParent = detailUIParent != null ? detailUIParent : NGUITools.GetRoot(gameObject).transform;
 
         // Types 9 and 11 show the chip marker.
         transform.FindChild("Sp_ChipIcon").gameObject.SetActive(promptGoodsInfoStruct.goods_type == 9 || promptGoodsInfoStruct.goods_type == 11);

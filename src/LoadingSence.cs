@@ -74,9 +74,7 @@ public class LoadingSence : UIRootControl
         // colo2 keeps the original foreground alphas, which OnGUI puts back column by column as
         // the bar advances.
         colo2 = m_Fg.GetPixels();
-        // The loop bound (w-1)*(h-1) is less than w*h, so a few pixels at the end keep their
-        // alpha.
-        for (int i = 0; i < (m_Fg.width - 1) * (m_Fg.height - 1); i++)
+        for (int i = 0; i < m_Fg.width * m_Fg.height; i++)
         {
             colo[i].a = 0;  //设置透明
         }
@@ -131,10 +129,10 @@ public class LoadingSence : UIRootControl
         if (isLoadAssetFinish)
         {
             // Each frame, 15 more columns are revealed in the foreground and cleared in the
-            // background, with both textures re-uploaded by Apply.
-            if (m_nX <= m_Fg.width)
+            // background, up to the last column, with both textures re-uploaded by Apply.
+            if (m_nX < m_Fg.width + 15)
             {
-                for (int x = m_nX - 15; x < m_nX; x++)
+                for (int x = m_nX - 15; x < m_nX && x < m_Fg.width; x++)
                 {
                     for (int y = 0; y < m_Fg.height; y++)
                     {
@@ -189,8 +187,12 @@ public class LoadingSence : UIRootControl
         WWW www = new WWW(pathname);
         yield return www;
         Debug.Log("www.byte:" + www.bytes.Length);
-        PVPManager.GetInstance().LoadWarFile(www.bytes);
-        StandardDataScript.GetInstance().isLoadWarText = false;
+        // A failed download keeps the earlier text and the flag, so the next loading tries again.
+        if (www.error == null)
+        {
+            PVPManager.GetInstance().LoadWarFile(www.bytes);
+            StandardDataScript.GetInstance().isLoadWarText = false;
+        }
         isInit = true;
     }
 

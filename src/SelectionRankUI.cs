@@ -77,22 +77,24 @@ public class SelectionRankUI : UIRootControl
 		string resultRewardString = "";
 		string wordPaiming = UnityHelp.GetTipsStringById(18007);
 		string wordKeHuoDe = UnityHelp.GetTipsStringById(2045);
+		int lineCount = 0;
 
 		// Only rows for the current event are listed; one line per matching rank tier.
 		foreach (Select_Rank_Info info in selectRankInfoList) {
 			if (info.select_id == curAcitivitySelectionInfo.select_id) {
 				Gift_reward_info giftRewardInfo = StandardDataScript.GetInstance().GetGiftRewardById(info.reward_gift_id);
 				resultRewardString += "[978573]" + wordPaiming + "[-]  [695a43]" + info.rank_details + "[-]  [978573]" + wordKeHuoDe + "[-] [695a43]" + giftRewardInfo.gift_name + "[-]\n";
+				lineCount++;
 			}
 		}
 
 		UILabel rewardLabel = transform.FindChild("Sp_RightBottom/Scroll View/Label_Reward").GetComponent<UILabel>();
-		// Line count and collider use the count of all rank rows, not only the matching ones, at
-		// 22 units per line: 5 rows give a 110-high collider centred at -55.
-		rewardLabel.maxLineCount = selectRankInfoList.Count;
+		// Line count and collider use the count of the event's rows, at 22 units per line: 5 rows
+		// give a 110-high collider centred at -55.
+		rewardLabel.maxLineCount = lineCount;
 		rewardLabel.text = resultRewardString;
-		rewardLabel.GetComponent<BoxCollider>().center = new Vector3(287f, selectRankInfoList.Count * -11, 0f);
-		rewardLabel.GetComponent<BoxCollider>().size = new Vector3(574f, selectRankInfoList.Count * 22, 0f);
+		rewardLabel.GetComponent<BoxCollider>().center = new Vector3(287f, lineCount * -11, 0f);
+		rewardLabel.GetComponent<BoxCollider>().size = new Vector3(574f, lineCount * 22, 0f);
 
 		yield return null;
 	}

@@ -28,7 +28,7 @@ public class UICrossDragScrollView : MonoBehaviour
         scrollView_1 = NGUITools.FindInParents<UIScrollView>(transform);
         // The outer view is searched from the inner view's parent, because searching from the
         // inner view itself would find the inner view again.
-        scrollView_2 = NGUITools.FindInParents<UIScrollView>(scrollView_1.transform.parent);
+        scrollView_2 = scrollView_1 == null ? null : NGUITools.FindInParents<UIScrollView>(scrollView_1.transform.parent);
     }
 
     void Start()
