@@ -41,7 +41,7 @@ public class AwardTests : GameTest
     {
         Open(Packages);
         server.Push("reply 2402 u64:15 u32:24010 u32:0 str:1,30002,1");
-        StepUntil(() => Awards.awardInfoList.Count == 5);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => Awards.awardInfoList.Count == 5, 2000));
         EngineHost.Step();
         Assert.Null(Find(List).transform.Find("Item_0"));
         EngineHost.StepSeconds(0.3f);
