@@ -388,7 +388,7 @@ public class AwardCenterUI : UIRootControl
         {
             if (resultTag == PROMPTBOXTAG.DETERMINE)
             {
-                commonDataManager.OpenFunctionUI("EquipSystemUI",1);
+                commonDataManager.OpenFunctionUI("EquipSystemUI", (int)EQUIP_SYSTEM.EQUIP_SYSTEM_MAIN);
             }
         }
     }

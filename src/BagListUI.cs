@@ -48,7 +48,7 @@ public class BagListUI : UIRootControl
         // dictionary.
         usedBagItem.awardDic = new Dictionary<uint, PromptGoodsInfoStruct>();
 
-        commonList = (CommonList)scrollView.GetComponent<CommonList>();
+        commonList = scrollView.GetComponent<CommonList>();
 
         gameObject.SetActive(true);
         StartCoroutine(LoadPrefabRes());
@@ -200,9 +200,9 @@ public class BagListUI : UIRootControl
         {
             for (j = 0; j < (len - i); j++)
             {
-                Item_Base_Info Info_ = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(bagList[j].itemID);
-                Item_Base_Info Info_0 = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(bagList[j + 1].itemID);
-                if(Info_.is_use < Info_0.is_use)
+                Item_Base_Info itemBaseInfo = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(bagList[j].itemID);
+                Item_Base_Info nextItemBaseInfo = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(bagList[j + 1].itemID);
+                if(itemBaseInfo.is_use < nextItemBaseInfo.is_use)
                 {
                     BagItemInfo temp = bagList[j];
                     bagList[j] = bagList[j + 1];
@@ -257,9 +257,9 @@ public class BagListUI : UIRootControl
         CommonListItemUI.Custom_Pattern button;
         button = new CommonListItemUI.Custom_Pattern();
 
-        Item_Base_Info Info_ = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(itemInfo.itemID);
+        Item_Base_Info itemBaseInfo = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(itemInfo.itemID);
         button.button_type = CommonListItemUI.eBUTTON_TYPE.eBTN_NONE;
-        if (Info_.is_use == 1)
+        if (itemBaseInfo.is_use == 1)
         {
             button.button_type = CommonListItemUI.eBUTTON_TYPE.eBTN_NORMAL;
             button.button_text = UnityHelp.GetTipsStringById(14060);
@@ -292,18 +292,18 @@ public class BagListUI : UIRootControl
             // can lower it.
             uint useItemNum = itemInfo.num;
 
-            Item_Base_Info Info_ = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(itemInfo.itemID);
+            Item_Base_Info itemBaseInfo = StandardDataScript.GetInstance().GetItemBaseInfoByItemID(itemInfo.itemID);
             // Result type 4 only opens another screen and sends nothing to the server.
-            if (Info_.use_result_type == 4)
+            if (itemBaseInfo.use_result_type == 4)
             {
-                if(Info_.item_type == (int)EQUIP_TYPE.EQUIP_STAR)
+                if(itemBaseInfo.item_type == (int)EQUIP_TYPE.EQUIP_STAR)
                 {
                     StarPlayerDataManager.GetInstance().lastGameSceneUI = GameSceneUI.BagListUI;
                     commonDataManager.OpenFunctionUI("StarPlayerUI");
                 }
                 else
                 {
-                    GameSceneUI targetUI = (GameSceneUI)Info_.use_result_value;
+                    GameSceneUI targetUI = (GameSceneUI)itemBaseInfo.use_result_value;
                     switch (targetUI)                
                     {
                     case GameSceneUI.PlayerUpUI:
@@ -314,31 +314,31 @@ public class BagListUI : UIRootControl
                 return;
             }
 
-            if (Info_.use_require_lv > 0 && RoleManager.getInstance().GetGroupLv() < Info_.use_require_lv)
+            if (itemBaseInfo.use_require_lv > 0 && RoleManager.getInstance().GetGroupLv() < itemBaseInfo.use_require_lv)
             {
-                UnityHelp.ShowNoteUIByMsg(this, UnityHelp.GetTipsStringById(14061) + Info_.use_require_lv, transform);
+                UnityHelp.ShowNoteUIByMsg(this, UnityHelp.GetTipsStringById(14061) + itemBaseInfo.use_require_lv, transform);
                 return;
             }
 
-            if (Info_.use_require_vip_lv > 0 && RoleManager.getInstance().GetVipLV() < Info_.use_require_vip_lv)
+            if (itemBaseInfo.use_require_vip_lv > 0 && RoleManager.getInstance().GetVipLV() < itemBaseInfo.use_require_vip_lv)
             {
-                UnityHelp.ShowNoteUIByMsg(this, UnityHelp.GetTipsStringById(14062) + Info_.use_require_vip_lv, transform);
+                UnityHelp.ShowNoteUIByMsg(this, UnityHelp.GetTipsStringById(14062) + itemBaseInfo.use_require_vip_lv, transform);
                 return;
             }
 
             // use_require_item is read as "id,count". Any other shape, or text that does not
             // parse, skips the check.
-            string[] itemNeuqire = Info_.use_require_item.Split(',');
-            if (itemNeuqire.Length == 2)
+            string[] itemRequire = itemBaseInfo.use_require_item.Split(',');
+            if (itemRequire.Length == 2)
             {
                 uint itemId;
                 uint itemNum;
-                if (uint.TryParse(itemNeuqire[0], out itemId) && uint.TryParse(itemNeuqire[1], out itemNum))
+                if (uint.TryParse(itemRequire[0], out itemId) && uint.TryParse(itemRequire[1], out itemNum))
                 {
                     uint itemExistNum = (uint)EquipSystemMgr.GetInstance().GetExistItemCountByEquipId(itemId);
                     if (itemExistNum < itemNum)
                     {
-                        string tips = string.Format(PublicFunction.GetInstance().RemoveZero(UnityHelp.GetTipsStringById(14063)), itemNeuqire[1]);
+                        string tips = string.Format(PublicFunction.GetInstance().RemoveZero(UnityHelp.GetTipsStringById(14063)), itemRequire[1]);
                         UnityHelp.ShowNoteUIByMsg(this, tips + StandardDataScript.GetInstance().GetItemBaseInfoByItemID(itemId).item_name, transform);
                         return;
                     }
@@ -351,19 +351,19 @@ public class BagListUI : UIRootControl
                 }
             }
 
-            string[] playerNeuqire = Info_.use_require_player.Split(',');
-            if (playerNeuqire.Length == 2)
+            string[] playerRequire = itemBaseInfo.use_require_player.Split(',');
+            if (playerRequire.Length == 2)
             {
                 uint playerId;
                 uint playerNum;
-                if (uint.TryParse(playerNeuqire[0], out playerId) && uint.TryParse(playerNeuqire[1], out playerNum))
+                if (uint.TryParse(playerRequire[0], out playerId) && uint.TryParse(playerRequire[1], out playerNum))
                 {
                     uint playerExistNum = RoleManager.getInstance().GetSameModelPlayerNum(playerId, false, false, false, false);
                     if (playerExistNum < playerNum)
                     {
                         PlayerInfoBase playerInfo = StandardDataScript.GetInstance().GetPlayerBaseInfoByID(playerId);
                         string qualityName = PublicFunction.GetInstance().GetColorNameByQuality(playerInfo.player_name, playerInfo.quality);
-                        string tips = string.Format(PublicFunction.GetInstance().RemoveZero(UnityHelp.GetTipsStringById(14064)), playerNeuqire[1], qualityName);
+                        string tips = string.Format(PublicFunction.GetInstance().RemoveZero(UnityHelp.GetTipsStringById(14064)), playerRequire[1], qualityName);
                         UnityHelp.ShowNoteUIByMsg(this, tips, gameObject.transform,2.0f,true,true);
                         return;
                     }
@@ -376,7 +376,7 @@ public class BagListUI : UIRootControl
                 }
             }
 
-            if (Info_.item_type == (int)EQUIP_TYPE.EQUIP_PRACTICE)
+            if (itemBaseInfo.item_type == (int)EQUIP_TYPE.EQUIP_PRACTICE)
             {
                 // This item type opens a selection screen and passes "guid|itemID" for the first
                 // stack of the group.
@@ -391,8 +391,8 @@ public class BagListUI : UIRootControl
             if (useItemNum > 1)
             {
                 PromptGoodsInfoStruct item_info = new PromptGoodsInfoStruct();
-                item_info.goods_id = Info_.item_id;
-                item_info.goods_type = Info_.item_type;
+                item_info.goods_id = itemBaseInfo.item_id;
+                item_info.goods_type = itemBaseInfo.item_type;
                 item_info.goods_num = (int)useItemNum;
                 item_info.goods_guid = itemInfo.itemList[0].guid;
                 commonDataManager.OpenFunctionUI("BatchUseGoodsUI", item_info, null, new float[] { 0, -20, 0 });
@@ -535,10 +535,10 @@ public class BagListUI : UIRootControl
                     commonDataManager.OpenFunctionUI("PosTraining");
                     break;
                 case PROMPTBOXTAG.CANCLE:
-                    commonDataManager.OpenFunctionUI("PlayerChooseListUI",2);
+                    commonDataManager.OpenFunctionUI("PlayerChooseListUI", (int)PrepareHeroTag.ownerHero);
                     break;
                 case PROMPTBOXTAG.MIDDLE:
-                    commonDataManager.OpenFunctionUI("PlayerChooseListUI", 4);
+                    commonDataManager.OpenFunctionUI("PlayerChooseListUI", (int)PrepareHeroTag.updateHero);
                     break;
                 default:
                     break;
