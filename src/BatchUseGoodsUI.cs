@@ -168,16 +168,16 @@ public class BatchUseGoodsUI : UIRootControl
             case "Btn_Determine":
                 // Layout: 8-byte goods_guid at offset 0, then 4-byte count at offset 8, in machine
                 // byte order.
-                byte[] btyesBuffer = new byte[12];
+                byte[] bytesBuffer = new byte[12];
                 Int32 index = 0;
-                BitConverter.GetBytes(goodsStruct.goods_guid).CopyTo(btyesBuffer, index);
+                BitConverter.GetBytes(goodsStruct.goods_guid).CopyTo(bytesBuffer, index);
                 index += 8;
-                BitConverter.GetBytes(curBuyNum).CopyTo(btyesBuffer, index);
+                BitConverter.GetBytes(curBuyNum).CopyTo(bytesBuffer, index);
                 // The block layer covers the screen while the server handles the use request.
                 GameObject.Find("_SceneManager").GetComponent<DataManager>().OpenBlocklayer(NGUITools.GetRoot(gameObject).transform, "", 1f, 100);
 
                 //发送消息包
-                NetWorkManager.GetInstance().SendToGameServer(GLOBAL_OPCODE.CG_USE_ITEM_P, btyesBuffer);
+                NetWorkManager.GetInstance().SendToGameServer(GLOBAL_OPCODE.CG_USE_ITEM_P, bytesBuffer);
 
                 Debug.Log("发送使用背包物品的消息包至服务器");
                 Hide();

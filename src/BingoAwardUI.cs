@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// </summary>
 public class BingoAwardUI : UIRootControl {
 
-    Transform senobj;
+    Transform sendObj;
 
 
     private DataManager _dataManager;
@@ -73,7 +73,7 @@ public class BingoAwardUI : UIRootControl {
 
     void setAwardNum()
     {
-        uint checknum = senobj.GetComponent<BingoUI>().CheckReward();
+        uint checknum = sendObj.GetComponent<BingoUI>().CheckReward();
         awardNum.GetComponent<UILabel>().text = checknum.ToString();
     }
 
@@ -131,8 +131,8 @@ public class BingoAwardUI : UIRootControl {
     }
     public void Show(object param = null)
     {
-        // senobj must be a Transform holding a BingoUI; setAwardNum and setBtnState read it.
-        senobj = param as Transform;
+        // sendObj must be a Transform holding a BingoUI; setAwardNum and setBtnState read it.
+        sendObj = param as Transform;
         gameObject.SetActive(true);
     }
 
@@ -154,7 +154,7 @@ public class BingoAwardUI : UIRootControl {
             Transform listItem = Instantiate(listObj.transform) as Transform;
             listItem.gameObject.SetActive(true);
             listItem.name = var.Key.ToString();
-            listItem.parent = TFscroll_view.transform;
+            listItem.parent = TFscroll_view;
             // Rows stack downward 165 units apart, named by bingo count so setBtnState can find
             // them.
             listItem.localPosition = new Vector3(0f, -165 * index, 0f);
@@ -239,19 +239,19 @@ public class BingoAwardUI : UIRootControl {
         }
 
 
-        byte[] btyesBuffer = new byte[2];
+        byte[] bytesBuffer = new byte[2];
         Int32 index = 0;
-        BitConverter.GetBytes(id).CopyTo(btyesBuffer, index);
+        BitConverter.GetBytes(id).CopyTo(bytesBuffer, index);
         index += sizeof(ushort);
         
 
-        NetWorkManager.GetInstance().SendToGameServer(GLOBAL_OPCODE.CG_BINGO_REWARD_P, btyesBuffer);
+        NetWorkManager.GetInstance().SendToGameServer(GLOBAL_OPCODE.CG_BINGO_REWARD_P, bytesBuffer);
     }
     void setBtnState()
     {
         List<bingo_reward_info> rewardList = StandardDataScript.GetInstance().GetBingoRewardList();
 
-        List<int> list_sign = senobj.GetComponent<BingoUI>().list_Bingo;
+        List<int> list_sign = sendObj.GetComponent<BingoUI>().list_Bingo;
 
         foreach (bingo_reward_info var in rewardList)
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class BingoItem : UIRootControl
 {
-    Transform senobj;
+    Transform sendObj;
     uint Bingo_id;
 
 
@@ -47,17 +47,17 @@ public class BingoItem : UIRootControl
             return;
         }
 
-        if (!senobj.GetComponent<BingoUI>().Duang)
+        if (!sendObj.GetComponent<BingoUI>().Duang)
         {
             return;
         }
 
         // A true result from either check ends the click with no prompt.
-        if (senobj.GetComponent<BingoUI>().CheckTime(1))
+        if (sendObj.GetComponent<BingoUI>().CheckTime(1))
         {
             return;
         }
-        if (senobj.GetComponent<BingoUI>().CheckControl(1))
+        if (sendObj.GetComponent<BingoUI>().CheckControl(1))
         {
             return;
         }
@@ -73,15 +73,13 @@ public class BingoItem : UIRootControl
     public override void PromptBoxResponse(short msgTag, PROMPTBOXTAG resultTag)
     {
 
-        PROMPTBOXTAG tag = resultTag;
-
-        switch (tag)
+        switch (resultTag)
         {
             case PROMPTBOXTAG.DETERMINE:
                 // Tag 1 is the cost prompt; only confirming it sends the light request.
                 if (msgTag == 1)
                 {
-                    senobj.GetComponent<BingoUI>().SendClickLight(Bingo_id.ToString());
+                    sendObj.GetComponent<BingoUI>().SendClickLight(Bingo_id.ToString());
                 }
                 break;
 
@@ -95,7 +93,7 @@ public class BingoItem : UIRootControl
 
     public void setSendObj(Transform tf)
     {
-        senobj = tf;
+        sendObj = tf;
     }
 
 }

@@ -54,9 +54,9 @@ public class BingoListUI : UIRootControl {
     /// <summary>
     /// Must run before Start, since LoadAwardListUI reads GiftID.
     /// </summary>
-    public void initView(ushort keyD, uint id)
+    public void initView(ushort key, uint id)
     {
-        GiftKey = keyD;
+        GiftKey = key;
         GiftID = id;
     }
 
@@ -79,16 +79,16 @@ public class BingoListUI : UIRootControl {
         List<PromptGoodsInfoStruct> itemInfoList = StandardDataScript.GetInstance().GetGiftGoodsListByGiftId(GiftID);
         for (int i = 0; i < itemInfoList.Count; i++)
         {
-            Transform ItemGoodsUI = Instantiate(tempItemGoodsUI.transform) as Transform;
-            ItemGoodsUI.parent = tfGrid.transform;
+            Transform goodsItem = Instantiate(tempItemGoodsUI.transform) as Transform;
+            goodsItem.parent = tfGrid;
 
-            ItemGoodsUI.gameObject.SetActive(true);
+            goodsItem.gameObject.SetActive(true);
 
-            ItemGoodsUI.localPosition = Vector3.zero;
-            ItemGoodsUI.localRotation = Quaternion.Euler(Vector3.zero);
-            ItemGoodsUI.localScale = Vector3.one;
+            goodsItem.localPosition = Vector3.zero;
+            goodsItem.localRotation = Quaternion.Euler(Vector3.zero);
+            goodsItem.localScale = Vector3.one;
 
-            ItemGoodsUI.GetComponent<ItemGoodsUI>().SetGoodsInfo(itemInfoList[i], true, NGUITools.GetRoot(gameObject).transform);
+            goodsItem.GetComponent<ItemGoodsUI>().SetGoodsInfo(itemInfoList[i], true, NGUITools.GetRoot(gameObject).transform);
         }
         // The items are all placed at zero; the grid lays them out on its next update.
         tfGrid.GetComponent<UIGrid>().repositionNow = true;
@@ -114,13 +114,13 @@ public class BingoListUI : UIRootControl {
         }
 
 
-        byte[] btyesBuffer = new byte[2];
+        byte[] bytesBuffer = new byte[2];
         Int32 index = 0;
-        BitConverter.GetBytes(id).CopyTo(btyesBuffer, index);
+        BitConverter.GetBytes(id).CopyTo(bytesBuffer, index);
         index += sizeof(ushort);
 
 
-        NetWorkManager.GetInstance().SendToGameServer(GLOBAL_OPCODE.CG_BINGO_REWARD_P, btyesBuffer);
+        NetWorkManager.GetInstance().SendToGameServer(GLOBAL_OPCODE.CG_BINGO_REWARD_P, bytesBuffer);
     }
 
     public void setBtnstate(bool bl)
