@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Unity_SkinnedMesh_ToonShader;
 
 /// <summary>
 /// 断线重连界面
@@ -361,8 +360,7 @@ public class ReConnectServerUI : UIRootControl
 
         else
         {
-            long RoleID =0;
-            RoleID = BitConverter.ToInt64(buffer, 4);
+            long RoleID = BitConverter.ToInt64(buffer, 4);
             // A role id of zero or less ends nothing here, so the flow is left to the 15 second
             // prompt.
             if (RoleID > 0)
