@@ -154,11 +154,11 @@ public class BatchSelectUI : UIRootControl {
         }
     }
 
-    public override void ButtonClick(string btnName, GameObject gameobjcet)
+    public override void ButtonClick(string btnName, GameObject gameObject)
     {
         if (btnName == "Sp_CheckBox")
         {
-            SelectItem(gameobjcet);
+            SelectItem(gameObject);
         }
     }
 
@@ -174,7 +174,7 @@ public class BatchSelectUI : UIRootControl {
         {
             // Each row is cloned from a template child. textArray and colorArray must be at least
             // as long as indexArray, in the same order.
-            Transform tmpObject = Instantiate(itemPrefab, Vector3.zero, new Quaternion(0, 0, 0, 1)) as Transform;
+            Transform tmpObject = Instantiate(itemPrefab, Vector3.zero, Quaternion.identity) as Transform;
             tmpObject.parent = itemGrid.transform;
             tmpObject.localPosition = Vector3.zero;
             tmpObject.localScale = Vector3.one;

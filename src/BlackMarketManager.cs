@@ -166,7 +166,6 @@ using System.Collections.Generic;
         if (success == 1)
         {
             offset += sizeof(uint);
-            uint errorCode = System.BitConverter.ToUInt32(buffer, offset);
             if (errorNum == 0)
             {
                 // Assumes shopServerInfo was set by an earlier info reply; if no info reply came

@@ -18,7 +18,6 @@ public class CPlayerRing : MonoBehaviour {
 
     void FixedUpdate()
     {
- ;
     }
     public void setMove(ref Vector3 pos)
     {

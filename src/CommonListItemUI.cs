@@ -45,7 +45,7 @@ public class CommonListItemUI : UIRootControl
         transform.Find("Button/Normal_Btn/Label").GetComponent<UILabel>().text = button.button_text;
     }
 
-    public override void ButtonClick(string btnName, GameObject gameobjcet)
+    public override void ButtonClick(string btnName, GameObject gameObject)
     {
         m_list.OnClickItem(transform, btnName);
     }

@@ -5,8 +5,7 @@ public class GoodsDetailInfoUI : UIRootControl {
 	PromptGoodsInfoStruct goodsInfo;
 
 	/// <summary>
-	/// Awake runs before Show assigns goodsInfo, so this reads a default struct unless the data is
-	/// set earlier.
+	/// Builds from goodsInfo, so Show must set it before the screen is first activated.
 	/// </summary>
 	void Awake()
 	{

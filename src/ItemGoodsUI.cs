@@ -180,7 +180,7 @@ public class ItemGoodsUI : UIRootControl
 
         if (isShowName)
         {
-            UILabel lb_Name = (UILabel)transform.FindChild("Lb_Name").GetComponent<UILabel>();
+            UILabel lb_Name = transform.FindChild("Lb_Name").GetComponent<UILabel>();
             // These languages get a taller two-line name label because their names run longer; all
             // others stay on one 20-high line.
             if(GlobalSetting.game_Language == GameLanguage.Vietnamese ||GlobalSetting.game_Language == GameLanguage.Thai || GlobalSetting.game_Language == GameLanguage.English)
@@ -205,7 +205,7 @@ public class ItemGoodsUI : UIRootControl
         }
         if (isShowNum)
         {
-            UILabel lb_Num = (UILabel)transform.FindChild("Lb_Num").GetComponent<UILabel>();
+            UILabel lb_Num = transform.FindChild("Lb_Num").GetComponent<UILabel>();
             lb_Num.text = "" + promptGoodsInfoStruct.goods_num;
         }
         else

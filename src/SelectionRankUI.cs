@@ -13,7 +13,7 @@ public class SelectionRankUI : UIRootControl
 {
 	private DataManager commonDataManager = null;
 	
-	private SelectPlayer_Info curAcitivitySelectionInfo = null;
+	private SelectPlayer_Info curActivitySelectionInfo = null;
 	Transform rankItem_prefab = null;
 	
 	void InitUI()
@@ -34,7 +34,7 @@ public class SelectionRankUI : UIRootControl
 		Select_Rank_Info selectRankInfo = StandardDataScript.GetInstance().GetSelectRankInfoBySelectId(SelectionDataManager.GetInstance().curActivitySelectionID);
 		// The event's player info is looked up through the rank row's select_id, so a missing rank
 		// row for the current selection ID fails here.
-		curAcitivitySelectionInfo = StandardDataScript.GetInstance().GetSelectPlayerInfoBySelectId(selectRankInfo.select_id);
+		curActivitySelectionInfo = StandardDataScript.GetInstance().GetSelectPlayerInfoBySelectId(selectRankInfo.select_id);
 
 		StartCoroutine(SetLeftPreviewCard());
 		StartCoroutine(SetRightBottomRewardInfo());
@@ -47,7 +47,7 @@ public class SelectionRankUI : UIRootControl
 		}
 
 		GameObject CardPrefab = AssetsManager.GetInstance().GetUIObject("SelectCard", "");
-		GameObject card = Instantiate(CardPrefab.gameObject, new Vector3(0f, 0f, 0f), new Quaternion(0f, 0f, 0f, 1f)) as GameObject;
+		GameObject card = Instantiate(CardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 		card.transform.parent = transform.FindChild("Sp_Left");
 		card.transform.localScale = Vector3.one * 0.7f;
 		card.transform.localPosition = new Vector3(0f, 60f, 0f);
@@ -55,8 +55,8 @@ public class SelectionRankUI : UIRootControl
 		card.transform.GetComponent<UISprite>().depth = 2;
 
 		// The card shows the event's featured player image; the coroutine runs after InitUI has
-		// set curAcitivitySelectionInfo.
-		commonDataManager.SetCardInfoByModelId(card.transform, curAcitivitySelectionInfo.select_player_img_id, 1, 0);
+		// set curActivitySelectionInfo.
+		commonDataManager.SetCardInfoByModelId(card.transform, curActivitySelectionInfo.select_player_img_id, 1, 0);
 
 		UIButtonControl btnControlScript = card.AddComponent<UIButtonControl>();
 		btnControlScript.uiRootControl = this;
@@ -81,7 +81,7 @@ public class SelectionRankUI : UIRootControl
 
 		// Only rows for the current event are listed; one line per matching rank tier.
 		foreach (Select_Rank_Info info in selectRankInfoList) {
-			if (info.select_id == curAcitivitySelectionInfo.select_id) {
+			if (info.select_id == curActivitySelectionInfo.select_id) {
 				Gift_reward_info giftRewardInfo = StandardDataScript.GetInstance().GetGiftRewardById(info.reward_gift_id);
 				resultRewardString += "[978573]" + wordPaiming + "[-]  [695a43]" + info.rank_details + "[-]  [978573]" + wordKeHuoDe + "[-] [695a43]" + giftRewardInfo.gift_name + "[-]\n";
 				lineCount++;
@@ -251,7 +251,7 @@ public class SelectionRankUI : UIRootControl
 		// The preview card and the preview button both open the featured player's detail screen.
 		case "SelectCard":
 		case "Btn_Preview":
-			PlayerInfo playerInfo = RoleManager.getInstance().GetPlayerBaseDataByModleId(curAcitivitySelectionInfo.select_player_img_id);
+			PlayerInfo playerInfo = RoleManager.getInstance().GetPlayerBaseDataByModleId(curActivitySelectionInfo.select_player_img_id);
 			commonDataManager.OpenFunctionUI("PlayerDetailInfoUI", playerInfo, null, null, null, null);
 			break;
 		}

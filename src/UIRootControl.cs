@@ -11,7 +11,7 @@ public class UIRootControl : MonoBehaviour
 		return;
 	}
 
-	public virtual void ButtonClick(string btnName, GameObject gameobjcet)
+	public virtual void ButtonClick(string btnName, GameObject gameObject)
 	{
 		return;
 	}
@@ -21,7 +21,7 @@ public class UIRootControl : MonoBehaviour
 		return;
 	}
 
-	public virtual void ButtonClickCheck(string btnName, GameObject gameobjcet)
+	public virtual void ButtonClickCheck(string btnName, GameObject gameObject)
 	{
 		return;
 	}

@@ -87,10 +87,9 @@ public class XMLNodeList : ArrayList
 
     public XMLNode Pop()
     {
-        XMLNode val = null;
         // Pop on an empty list throws; Remove deletes the first equal entry, which is the last one
         // only if no duplicate reference appears earlier.
-        val = (XMLNode)this[Count - 1];
+        XMLNode val = (XMLNode)this[Count - 1];
         this.Remove(val);
         return val;
     }
