@@ -25,7 +25,7 @@ public class LoadingSence : UIRootControl
     private UILabel Lb_GameTips; //只含文本
     private AsyncOperation async;
     private bool isStartLoadScene = false;
-    private List<STTipsText> loadintTipList;
+    private List<STTipsText> loadingTipList;
     private PVPManager PVPMgrIns;
 
     void Awake()
@@ -33,7 +33,7 @@ public class LoadingSence : UIRootControl
         GlobalSetting.isExitGameBoxOpend = false;
         PVPMgrIns = PVPManager.GetInstance();
         UIPageManager.GetInstance().CurShowUIList.Clear();
-        loadintTipList = StandardDataScript.GetInstance().GetLoadingTipList();
+        loadingTipList = StandardDataScript.GetInstance().GetLoadingTipList();
     }
 
     //载入读取
@@ -55,30 +55,30 @@ public class LoadingSence : UIRootControl
 
         WWW wBg = new WWW(define.GetLocalDocumentDirAssetsURLPath() + "ui/loading_background.unity3d");
         yield return wBg;
-        AssetBundle bgAssert = wBg.assetBundle;
-        m_Bg = bgAssert.Load("loading_background") as Texture2D;
-        bgAssert.Unload(false);
+        AssetBundle bgBundle = wBg.assetBundle;
+        m_Bg = bgBundle.Load("loading_background") as Texture2D;
+        bgBundle.Unload(false);
 
         WWW wFg = new WWW(define.GetLocalDocumentDirAssetsURLPath() + "ui/loading_foreground.unity3d");
         yield return wFg;
-        AssetBundle fgAssert = wFg.assetBundle;
-        m_Fg = fgAssert.Load("loading_foreground") as Texture2D;
-        fgAssert.Unload(false);
+        AssetBundle fgBundle = wFg.assetBundle;
+        m_Fg = fgBundle.Load("loading_foreground") as Texture2D;
+        fgBundle.Unload(false);
 
         isLoadAssetFinish = true;
 
         // Layout is scaled from a reference width of 1280 pixels, so a screen 640 pixels wide
         // gives a rate of 0.5.
         rate = Screen.width / 1280.0f; // 默认为1280*800
-        Color[] colo = m_Fg.GetPixels();
-        // colo2 keeps the original foreground alphas, which OnGUI puts back column by column as
-        // the bar advances.
-        colo2 = m_Fg.GetPixels();
+        Color[] fgColors = m_Fg.GetPixels();
+        // fgOriginalColors keeps the original foreground alphas, which OnGUI puts back column by
+        // column as the bar advances.
+        fgOriginalColors = m_Fg.GetPixels();
         for (int i = 0; i < m_Fg.width * m_Fg.height; i++)
         {
-            colo[i].a = 0;  //设置透明
+            fgColors[i].a = 0;  //设置透明
         }
-        m_Fg.SetPixels(colo);
+        m_Fg.SetPixels(fgColors);
 
         progress = 0.0f;
         isStartLoadScene = false;
@@ -123,7 +123,7 @@ public class LoadingSence : UIRootControl
     }
 
     //进度条显示..
-    Color[] colo2;
+    Color[] fgOriginalColors;
     void OnGUI()
     {
         if (isLoadAssetFinish)
@@ -136,22 +136,22 @@ public class LoadingSence : UIRootControl
                 {
                     for (int y = 0; y < m_Fg.height; y++)
                     {
-                        Color m_bg = m_Fg.GetPixel(x, y);
+                        Color fgColor = m_Fg.GetPixel(x, y);
                         // Column 0 keeps its current alpha, and columns start at -15 on the first
                         // pass; GetPixel clamps or wraps out-of-range coordinates depending on the
                         // texture's wrap mode.
                         if (x > 0)
                         {
-                            m_bg.a = colo2[y * m_Fg.width + x].a;
+                            fgColor.a = fgOriginalColors[y * m_Fg.width + x].a;
                         }
-                        m_Fg.SetPixel(x, y, m_bg);
+                        m_Fg.SetPixel(x, y, fgColor);
 
-                        Color m_fg = m_Bg.GetPixel(x, y);
+                        Color bgColor = m_Bg.GetPixel(x, y);
                         if (x > 0)
                         {
-                            m_fg.a = 0;  //设置透明
+                            bgColor.a = 0;  //设置透明
                         }
-                        m_Bg.SetPixel(x, y, m_fg);
+                        m_Bg.SetPixel(x, y, bgColor);
                     }
                 }
                 m_Fg.Apply();
@@ -179,10 +179,9 @@ public class LoadingSence : UIRootControl
 
     IEnumerator LoadWarText()
     {
-        string pathname = string.Empty;
 		// The battle text must be loaded before isInit is set, so Update waits for it before
 		// starting the scene load.
-		pathname =StandardDataScript.GetInstance().WarTextPath;
+		string pathname = StandardDataScript.GetInstance().WarTextPath;
         Debug.Log("读取战斗文本pathname::" + pathname);
         WWW www = new WWW(pathname);
         yield return www;
@@ -199,9 +198,9 @@ public class LoadingSence : UIRootControl
     void SetRandomTips()
     {
         // With an empty tip list the label keeps its previous text.
-        if (loadintTipList.Count > 0)
+        if (loadingTipList.Count > 0)
         {
-            Lb_GameTips.text = TipPreText + loadintTipList[Random.Range(0, loadintTipList.Count)].tips_txt;
+            Lb_GameTips.text = TipPreText + loadingTipList[Random.Range(0, loadingTipList.Count)].tips_txt;
 
         }
     }
