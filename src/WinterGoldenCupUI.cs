@@ -9,7 +9,6 @@ using System;
 public class WinterGoldenCupUI : UIRootControl
 {
     private DataManager commonDataManager;
-	private RoleManager rolMgr;
 
 	private Transform teamInfo;
 	private Transform shineLine;
@@ -36,8 +35,6 @@ public class WinterGoldenCupUI : UIRootControl
 	private bool isReset;
 
 
-
-    private static Dictionary<string, int> vd;
 
 	void Init()
 	{
@@ -76,25 +73,25 @@ public class WinterGoldenCupUI : UIRootControl
 
 	void titleInfo()
 	{
-		List<gold_cup_team_info> tt = winterCupMgr.getWinterCupTeamInfo()
-;		if(tt.Count == 0)
+		List<gold_cup_team_info> teamInfoList = winterCupMgr.getWinterCupTeamInfo();
+		if(teamInfoList.Count == 0)
 		{
 			return;
 		}
-		gold_cup_team_info tmp = winterCupMgr.getRivalIndex();
-		if(tmp.index < 0)
+		gold_cup_team_info rival = winterCupMgr.getRivalIndex();
+		if(rival.index < 0)
 		{
 			return;
 		}
 		gold_cup_team_info self = winterCupMgr.getTeamInfoByID((ulong)roleMgr.m_userInfo.characterGuid);
 		Transform nameLeft = title.Find("sp_left/lb_name");
-		Transform namRight = title.Find("sp_right/lb_name");
+		Transform nameRight = title.Find("sp_right/lb_name");
 		nameLeft.GetComponent<UILabel>().text = self.name;
-		namRight.GetComponent<UILabel>().text = tmp.name;
+		nameRight.GetComponent<UILabel>().text = rival.name;
 		Transform lvLeft = title.Find("sp_lv/sp_lv1/Label");
 		lvLeft.GetComponent<UILabel>().text = self.lv.ToString();
 		Transform lvRight = title.Find("sp_lv/sp_lv2/Label");
-		lvRight.GetComponent<UILabel>().text = tmp.lv.ToString();
+		lvRight.GetComponent<UILabel>().text = rival.lv.ToString();
 	}
 
 	void setButtonState()
@@ -115,12 +112,12 @@ public class WinterGoldenCupUI : UIRootControl
 
 	void setTeamInfo()
 	{
-		List<gold_cup_team_info> tt = winterCupMgr.getWinterCupTeamInfo()
-;		if(tt.Count == 0)
+		List<gold_cup_team_info> teamInfoList = winterCupMgr.getWinterCupTeamInfo();
+		if(teamInfoList.Count == 0)
 		{
 			return;
 		}
-		for(int i = 0; i < tt.Count; ++i)
+		for(int i = 0; i < teamInfoList.Count; ++i)
 		{
 			// Slots 0-7 fill left_team/team_1..8 and slots 8-15 fill right_team/team_1..8; a list
 			// longer than 16 would look up team objects that are not in the layout.
@@ -135,7 +132,7 @@ public class WinterGoldenCupUI : UIRootControl
 				name = string.Format("right_team/team_{0}", i%8+1);
 			}
 			
-			gold_cup_team_info value = tt[i];
+			gold_cup_team_info value = teamInfoList[i];
 
 			Transform oneTf = teamInfo.Find(name);
 			setOneTeamInfo(oneTf, value);
@@ -148,13 +145,12 @@ public class WinterGoldenCupUI : UIRootControl
 		tf.Find("lb_name").GetComponent<UILabel>().text = tmp.name;
 		tf.Find("sp_lvl/lb_lvl").GetComponent<UILabel>().text = tmp.lv.ToString();
 
-		// getRivalIndex returns the current rival, so here "self" means the rival, not the player.
-		gold_cup_team_info self = winterCupMgr.getRivalIndex();
+		gold_cup_team_info rival = winterCupMgr.getRivalIndex();
 		// Green marks the player's own slot, blue the rival, red everyone else; the guid is cast
 		// because the role stores it as a signed long.
 		if((long)tmp.playerguid != roleMgr.m_userInfo.characterGuid)
 		{
-			if(tmp.playerguid == self.playerguid)
+			if(tmp.playerguid == rival.playerguid)
 			{
 				tf.Find("bg/bgcolor").GetComponent<UISprite>().spriteName = "vsbar_blue";
 			}
@@ -613,12 +609,12 @@ public class WinterGoldenCupUI : UIRootControl
 
 		foreach( win_gold_list tmp in winterCupMgr.m_winInfo.ls_item)
 		{
-			PromptGoodsInfoStruct rds = new PromptGoodsInfoStruct();
-			rds.goods_id = tmp.ItemId;
-			rds.goods_type = tmp.type;
-			rds.goods_num = tmp.Num;
+			PromptGoodsInfoStruct goodsInfo = new PromptGoodsInfoStruct();
+			goodsInfo.goods_id = tmp.ItemId;
+			goodsInfo.goods_type = tmp.type;
+			goodsInfo.goods_num = tmp.Num;
 			
-			giftList.Add(rds);	
+			giftList.Add(goodsInfo);	
 		}
 		UnityHelp.ShowPromptBoxByGoods(this, 0, giftList);
 	}
